@@ -36,15 +36,14 @@ namespace Branorex.Example
 		}
 
 		/// <summary>
-		/// Activates or deactivates the feature, through the receiver that feature.xml names, on a web
-		/// application whose zones are the given folders.
+		/// Activates or deactivates the feature, through the receiver that feature.xml names, on a site of a
+		/// web application whose zones are the given folders, as a command line does: with no SPContext.
 		/// </summary>
 		public static void Feature (bool activate, params string [] zones)
 		{
 			SPWebApplication application = new SPWebApplication ();
 			for (int i = 0; i < zones.Length; i++)
 				application.IisSettings [(SPUrlZone) i] = new SPIisSettings { Path = new DirectoryInfo (zones [i]) };
-			SPContext.Current = new SPContext { Site = new SPSite { WebApplication = application } };
 
 			string root = Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "feature");
 			XElement definition = XElement.Load (Path.Combine (root, "feature.xml"));
@@ -52,6 +51,7 @@ namespace Branorex.Example
 			SPFeatureReceiver receiver = (SPFeatureReceiver) Activator.CreateInstance (assembly.GetType ((string) definition.Attribute ("ReceiverClass")));
 			SPFeatureReceiverProperties properties = new SPFeatureReceiverProperties ();
 			properties.Feature = new SPFeature { Definition = new SPFeatureDefinition { RootDirectory = root } };
+			properties.Feature.Parent = new SPSite { WebApplication = application };
 			if (activate)
 				receiver.FeatureActivated (properties);
 			else

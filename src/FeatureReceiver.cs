@@ -26,8 +26,8 @@ namespace Branorex.Branding
 		/// <param name="properties">Properties of the feature being deactivated.</param>
 		public override void FeatureDeactivating(SPFeatureReceiverProperties properties)
 		{
-			RemoveResourceFiles ();
-			RemoveBrowserFiles ();
+			RemoveResourceFiles (properties.Feature);
+			RemoveBrowserFiles (properties.Feature);
 		}
 
 		/// <summary>
@@ -51,9 +51,9 @@ namespace Branorex.Branding
 		{
 			string sourcePath = Path.Combine (feat.Definition.RootDirectory, "Resources");
 			string [] sourceAssemblies = Directory.GetFiles (sourcePath, "Branorex.Branding*.resx");        
-			foreach (SPUrlZone zone in SPContext.Current.Site.WebApplication.IisSettings.Keys)
+			foreach (SPUrlZone zone in ((SPSite) feat.Parent).WebApplication.IisSettings.Keys)
 			{
-				SPIisSettings zoneSettings = SPContext.Current.Site.WebApplication.IisSettings[zone];
+				SPIisSettings zoneSettings = ((SPSite) feat.Parent).WebApplication.IisSettings[zone];
 				foreach (string fileName in sourceAssemblies)
 				{
 					string file = Path.GetFileName (fileName);
@@ -67,9 +67,9 @@ namespace Branorex.Branding
 		{
 			string sourcePath = Path.Combine (feat.Definition.RootDirectory, "Browser");
 			string [] sourceAssemblies = Directory.GetFiles (sourcePath, "Branorex*.browser");        
-			foreach (SPUrlZone zone in SPContext.Current.Site.WebApplication.IisSettings.Keys)
+			foreach (SPUrlZone zone in ((SPSite) feat.Parent).WebApplication.IisSettings.Keys)
 			{
-				SPIisSettings zoneSettings = SPContext.Current.Site.WebApplication.IisSettings[zone];
+				SPIisSettings zoneSettings = ((SPSite) feat.Parent).WebApplication.IisSettings[zone];
 				foreach (string fileName in sourceAssemblies)
 				{
 					string file = Path.GetFileName (fileName);
@@ -79,13 +79,13 @@ namespace Branorex.Branding
 			}
 		}
 
-        private static void RemoveResourceFiles()
+        private static void RemoveResourceFiles(SPFeature feat)
         {
             try
             {
-                foreach (SPUrlZone zone in SPContext.Current.Site.WebApplication.IisSettings.Keys)
+                foreach (SPUrlZone zone in ((SPSite) feat.Parent).WebApplication.IisSettings.Keys)
                 {
-                    SPIisSettings zoneSettings = SPContext.Current.Site.WebApplication.IisSettings[zone];
+                    SPIisSettings zoneSettings = ((SPSite) feat.Parent).WebApplication.IisSettings[zone];
                     string assemblyPath = Path.Combine(zoneSettings.Path.ToString(), "App_GlobalResources");
                     string[] files = Directory.GetFiles(assemblyPath, "Branorex.Branding*.resx");
                     foreach (string file in files)
@@ -99,13 +99,13 @@ namespace Branorex.Branding
             }
         }
 
-        private static void RemoveBrowserFiles()
+        private static void RemoveBrowserFiles(SPFeature feat)
         {
             try
             {
-                foreach (SPUrlZone zone in SPContext.Current.Site.WebApplication.IisSettings.Keys)
+                foreach (SPUrlZone zone in ((SPSite) feat.Parent).WebApplication.IisSettings.Keys)
                 {
-                    SPIisSettings zoneSettings = SPContext.Current.Site.WebApplication.IisSettings[zone];
+                    SPIisSettings zoneSettings = ((SPSite) feat.Parent).WebApplication.IisSettings[zone];
                     string path = Path.Combine(zoneSettings.Path.ToString(), "App_Browsers");
                     string[] files = Directory.GetFiles(path, "Branorex*.browser");
                     foreach (string file in files)

@@ -137,7 +137,7 @@ namespace Branorex.Branding
 				if (part.WebParts.Count > 0)
 				{
 					System.Web.UI.WebControls.WebParts.WebPartCollection wpcolPage = new System.Web.UI.WebControls.WebParts.WebPartCollection (part.WebParts);
-					foreach (Microsoft.SharePoint.WebPartPages.WebPart item in wpcolPage)
+					foreach (System.Web.UI.WebControls.WebParts.WebPart item in wpcolPage)
 					{
 						(new PostChrome (part,
 							System.Web.UI.WebControls.WebParts.WebPartManager.GetCurrentWebPartManager (this.Control.Page))).RenderWebPart (writer, item);

@@ -23,6 +23,7 @@ namespace Microsoft.SharePoint
 	public class SPFeature
 	{
 		public SPFeatureDefinition Definition { get; set; }
+		public object Parent { get; set; }
 	}
 
 	public class SPFeatureDefinition

@@ -18,6 +18,12 @@ namespace Branorex.Branding.Tests
 		const string DefaultZones = "<div>Welcome text</div><div>Untitled text</div><div id=\"ctl00_PlaceHolderMain_Main\"><div>First post</div><div>Second post</div></div>"
 			+ "<div id=\"ctl00_PlaceHolderMain_Empty\"></div>";
 
+		// A zone with a web part of ASP.NET's own, not SharePoint's.
+		const string PlainPage = "<%@ Page MasterPageFile=\"~/Branorex.master\" %><script runat=\"server\">"
+			+ "class Note : System.Web.UI.WebControls.WebParts.WebPart { protected override void Render (HtmlTextWriter writer) { writer.Write (\"Note text\"); } }"
+			+ "protected override void OnInit (EventArgs e) { base.OnInit (e); Main.Controls.Add (new Note { Title = \"Note\" }); }</script>"
+			+ "<asp:Content ContentPlaceHolderID=\"PlaceHolderMain\" runat=\"server\"><WebParts:WebPartZone ID=\"Main\" runat=\"server\" /></asp:Content>";
+
 		readonly string site = Path.Combine (Path.GetTempPath (), Guid.NewGuid ().ToString ());
 
 		public PageTests ()
@@ -61,6 +67,9 @@ namespace Branorex.Branding.Tests
 				+ "<div class=\"art-post\"><div class=\"art-post-body\"><h2 class=\"art-postheader\"><a href=\"http://localhost/\">Second</a></h2>"
 				+ "<div class=\"art-postcontent\"><div>Second post</div></div></div></div></div>"
 				+ "<div id=\"ctl00_PlaceHolderMain_Empty\"></div>", html);
+			File.WriteAllText (Path.Combine (site, "Plain.aspx"), PlainPage);
+			Assert.Contains ("<div><div class=\"art-post\"><div class=\"art-post-body\"><h2 class=\"art-postheader\"><a href=\"http://localhost/\">Note</a></h2>"
+				+ "<div class=\"art-postcontent\">Note text</div></div></div></div>", Run ("Plain.aspx"));
 		}
 
 		[Fact]
