@@ -18,7 +18,7 @@ namespace Branorex.Branding
 			SPWebPartManager spmanager = (SPWebPartManager) WebPartManager.GetCurrentWebPartManager (Page);
 
 			if ((wp != null) && (wp.Zone == null) && (spmanager != null) &&
-				(!spmanager.GetDisplayMode ().AllowPageDesign) && (Page.MasterPageFile.EndsWith ("Branorex.master")))
+				(!spmanager.DisplayMode.AllowPageDesign) && (Page.MasterPageFile.EndsWith ("Branorex.master")))
 			{
 				string html = ResourceHelper.GetHtml ("BlockHead");
 				writer.Write (html);
@@ -35,7 +35,7 @@ namespace Branorex.Branding
 			SPWebPartManager spmanager = (SPWebPartManager) WebPartManager.GetCurrentWebPartManager (Page);
 
 			if ((wp != null) && (wp.Zone == null) && (spmanager != null) &&
-				(!spmanager.GetDisplayMode ().AllowPageDesign) && (Page.MasterPageFile.EndsWith ("Branorex.master")))
+				(!spmanager.DisplayMode.AllowPageDesign) && (Page.MasterPageFile.EndsWith ("Branorex.master")))
 			{
 				if (!string.IsNullOrEmpty (wp.Title))
 				{
@@ -63,7 +63,7 @@ namespace Branorex.Branding
 			SPWebPartManager spmanager = (SPWebPartManager) WebPartManager.GetCurrentWebPartManager (Page);
 
 			if ((wp != null) && (wp.Zone == null) && (spmanager != null) &&
-				(!spmanager.GetDisplayMode ().AllowPageDesign) && (Page.MasterPageFile.EndsWith ("Branorex.master")))
+				(!spmanager.DisplayMode.AllowPageDesign) && (Page.MasterPageFile.EndsWith ("Branorex.master")))
 			{		                											
 				string html = ResourceHelper.GetHtml ("BlockTail");
 				writer.Write (html);				
@@ -131,7 +131,7 @@ namespace Branorex.Branding
 			if ((part != null && part.WebParts.Count != 0) &&
 			 (!string.IsNullOrEmpty (this.Page.MasterPageFile))
 			 && (this.Page.MasterPageFile.EndsWith ("Branorex.master")) &&
-				(spmanager != null) && (!spmanager.GetDisplayMode ().AllowPageDesign))
+				(spmanager != null) && (!spmanager.DisplayMode.AllowPageDesign))
 			{
 				writer.RenderBeginTag (System.Web.UI.HtmlTextWriterTag.Div);
 				if (part.WebParts.Count > 0)

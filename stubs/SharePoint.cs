@@ -91,9 +91,9 @@ namespace Microsoft.SharePoint.WebPartPages
 
 	public class SPWebPartManager : WebPartManager
 	{
-		public WebPartDisplayMode GetDisplayMode ()
+		public WebPartDisplayMode DisplayMode
 		{
-			return new WebPartDisplayMode (Page.Request.QueryString ["DisplayMode"] == "Design");
+			get { return new WebPartDisplayMode (Page.Request.QueryString ["DisplayMode"] == "Design"); }
 		}
 	}
 }
