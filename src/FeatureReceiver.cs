@@ -50,11 +50,11 @@ namespace Branorex.Branding
 		private static void CopyResourceFiles (SPFeature feat)
 		{
 			string sourcePath = Path.Combine (feat.Definition.RootDirectory, "Resources");
-			string [] sourceAssemblies = Directory.GetFiles (sourcePath, "Branorex.Branding*.resx");        
+			string [] sourceFiles = Directory.GetFiles (sourcePath, "Branorex.Branding*.resx");        
 			foreach (SPUrlZone zone in ((SPSite) feat.Parent).WebApplication.IisSettings.Keys)
 			{
 				SPIisSettings zoneSettings = ((SPSite) feat.Parent).WebApplication.IisSettings[zone];
-				foreach (string fileName in sourceAssemblies)
+				foreach (string fileName in sourceFiles)
 				{
 					string file = Path.GetFileName (fileName);
 					string destPath = Path.Combine (zoneSettings.Path.ToString (), "App_GlobalResources");
@@ -66,11 +66,11 @@ namespace Branorex.Branding
 		private static void CopyBrowserFiles (SPFeature feat)
 		{
 			string sourcePath = Path.Combine (feat.Definition.RootDirectory, "Browser");
-			string [] sourceAssemblies = Directory.GetFiles (sourcePath, "Branorex*.browser");        
+			string [] sourceFiles = Directory.GetFiles (sourcePath, "Branorex*.browser");        
 			foreach (SPUrlZone zone in ((SPSite) feat.Parent).WebApplication.IisSettings.Keys)
 			{
 				SPIisSettings zoneSettings = ((SPSite) feat.Parent).WebApplication.IisSettings[zone];
-				foreach (string fileName in sourceAssemblies)
+				foreach (string fileName in sourceFiles)
 				{
 					string file = Path.GetFileName (fileName);
 					string destPath = Path.Combine (zoneSettings.Path.ToString (), "App_Browsers");
@@ -86,8 +86,8 @@ namespace Branorex.Branding
                 foreach (SPUrlZone zone in ((SPSite) feat.Parent).WebApplication.IisSettings.Keys)
                 {
                     SPIisSettings zoneSettings = ((SPSite) feat.Parent).WebApplication.IisSettings[zone];
-                    string assemblyPath = Path.Combine(zoneSettings.Path.ToString(), "App_GlobalResources");
-                    string[] files = Directory.GetFiles(assemblyPath, "Branorex.Branding*.resx");
+                    string path = Path.Combine(zoneSettings.Path.ToString(), "App_GlobalResources");
+                    string[] files = Directory.GetFiles(path, "Branorex.Branding*.resx");
                     foreach (string file in files)
                     {
                         File.Delete(file);
