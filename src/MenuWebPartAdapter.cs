@@ -124,22 +124,21 @@ namespace Branorex.Branding
 	{
 		protected override void Render (System.Web.UI.HtmlTextWriter writer)
 		{
-			System.Web.UI.WebControls.WebParts.WebPartZone part = this.Control as System.Web.UI.WebControls.WebParts.WebPartZone;
+			System.Web.UI.WebControls.WebParts.WebPartZone zone = this.Control as System.Web.UI.WebControls.WebParts.WebPartZone;
 			SPWebPartManager spmanager =
 			(SPWebPartManager) System.Web.UI.WebControls.WebParts.WebPartManager.GetCurrentWebPartManager (this.Page);
 
-			if ((part != null && part.WebParts.Count != 0) &&
+			if ((zone != null && zone.WebParts.Count != 0) &&
 			 (!string.IsNullOrEmpty (this.Page.MasterPageFile))
 			 && (this.Page.MasterPageFile.EndsWith ("Branorex.master")) &&
 				(spmanager != null) && (!spmanager.DisplayMode.AllowPageDesign))
 			{
 				writer.RenderBeginTag (System.Web.UI.HtmlTextWriterTag.Div);
-				if (part.WebParts.Count > 0)
+				if (zone.WebParts.Count > 0)
 				{
-					System.Web.UI.WebControls.WebParts.WebPartCollection wpcolPage = new System.Web.UI.WebControls.WebParts.WebPartCollection (part.WebParts);
-					foreach (System.Web.UI.WebControls.WebParts.WebPart item in wpcolPage)
+					foreach (System.Web.UI.WebControls.WebParts.WebPart item in zone.WebParts)
 					{
-						(new PostChrome (part,
+						(new PostChrome (zone,
 							System.Web.UI.WebControls.WebParts.WebPartManager.GetCurrentWebPartManager (this.Control.Page))).RenderWebPart (writer, item);
 					}
 				}
