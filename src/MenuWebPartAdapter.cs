@@ -45,11 +45,9 @@ namespace Branorex.Branding
 					html = ResourceHelper.GetHtml ("BlockTitleTail");
 					writer.Write (html);
 				}
-				string html2 = ResourceHelper.GetHtml ("BlockContentHead");
-				writer.Write (html2);			
+				writer.Write (ResourceHelper.GetHtml ("BlockContentHead"));
 				base.RenderChildren (writer);
-				string html3 = ResourceHelper.GetHtml ("BlockContentTail");
-				writer.Write (html3);
+				writer.Write (ResourceHelper.GetHtml ("BlockContentTail"));
 			}
 			else
 			{
